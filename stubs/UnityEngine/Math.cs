@@ -21,7 +21,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return a * d; }
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
@@ -75,7 +74,7 @@ namespace UnityEngine
     {
         public float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
@@ -139,13 +138,13 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
 
         public static float Abs(float f) { return Math.Abs(f); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        internal static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+        internal static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }
 
@@ -173,7 +172,7 @@ namespace UnityEngine
 
         internal static void Reset() { random = new System.Random(1); }
 
-        public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
+        public static float Range(float min, float max) { return min + random.Next(0x1000001) / (float)0x1000000 * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 
         public static Vector2 insideUnitCircle
