@@ -39,15 +39,20 @@ static class Play
         }
     }
 
-    //Walks to the rock in front of him, picks it and throws it
-    public static RockItem ThrowRock(Scene s)
+    //Walks to the rock in front of him, picks it, throws it and puts the first worm, with that health, on it
+    public static WormHead HitByRock(Scene s, float health, out RockItem rock)
     {
+        WormHead worm = FirstWorm(s);
+        worm.health = health;
         s.Run("0.3 Horizontal=1");
         s.Run("0.1 Pick");
-        RockItem rock = (RockItem)s.inventory.currentItem;
+        rock = (RockItem)s.inventory.currentItem;
         s.Run("0.02 Use");
-        return rock;
+        Touch(s, worm, rock);
+        return worm;
     }
+
+    public static void Away(Component worm) { worm.transform.position = new Vector3(-15f, -15f, 0f); }
 
     //Puts the worm's head on the object; the next frame's physics finds them touching
     public static void Touch(Scene s, Component worm, Component other)
@@ -196,11 +201,9 @@ public class JobTests
     public void HittingWorms()
     {
         Scene s = Play.Begin();
-        WormHead worm = Play.FirstWorm(s);
-        worm.health = 1f;
-        worm.chanceOfHealth = 1f;
-        RockItem rock = Play.ThrowRock(s);
-        Play.Touch(s, worm, rock);
+        s.game.states[0].chanceOfHealth = 1f;
+        RockItem rock;
+        WormHead worm = Play.HitByRock(s, 1f, out rock);
         Assert.Equal(0f, worm.health);
         Assert.True(rock.hitWorm);
         Assert.Equal(0, s.game.numOfWorms);
@@ -225,7 +228,7 @@ public class JobTests
         Assert.Contains("bar=3 ", s.Run("0.1"));
         for (int i = 0; i < 3; i++)
         {
-            worm.transform.position = new Vector3(-15f, -15f, 0f);
+            Play.Away(worm);
             s.Run("1");
             Play.Touch(s, worm, s.player.transform);
         }

@@ -47,14 +47,12 @@ public class RuleTests
     public void RockHitsAWormOnceAThrow()
     {
         Scene s = Play.Begin();
-        WormHead worm = Play.FirstWorm(s);
-        worm.health = 3f;
+        RockItem rock;
+        WormHead worm = Play.HitByRock(s, 3f, out rock);
         worm.damageDelay = 0f;
-        RockItem rock = Play.ThrowRock(s);
-        Play.Touch(s, worm, rock);
         Assert.Equal(2f, worm.health);
         Assert.Equal(Color.red, worm.GetComponent<SpriteRenderer>().material.color);
-        worm.transform.position = new Vector3(-15f, -15f, 0f);
+        Play.Away(worm);
         s.Run("0.02");
         Play.Touch(s, worm, rock);
         Assert.True(rock.rigidbody2D.velocity.magnitude > 0.1f);
@@ -77,7 +75,7 @@ public class RuleTests
         worm.health = 3f;
         Play.Touch(s, worm, tip);
         Assert.Equal(3f, worm.health);
-        worm.transform.position = new Vector3(-15f, -15f, 0f);
+        Play.Away(worm);
         s.Run("0.02 Use");
         Play.Touch(s, worm, tip);
         Assert.Equal(1f, worm.health);
@@ -92,11 +90,11 @@ public class RuleTests
         Scene s = Play.Begin();
         WormHead worm = Play.FirstWorm(s);
         Play.Touch(s, worm, s.player.transform);
-        worm.transform.position = new Vector3(-15f, -15f, 0f);
+        Play.Away(worm);
         s.Run("0.5");
         Play.Touch(s, worm, s.player.transform);
         Assert.Equal(3f, s.health.health);
-        worm.transform.position = new Vector3(-15f, -15f, 0f);
+        Play.Away(worm);
         Vector3 above = s.player.transform.position + Vector3.up * 2f;
         GameObject heal = (GameObject)Object.Instantiate(worm.healthPrefab, above, Quaternion.identity);
         s.Run("1");
