@@ -241,14 +241,14 @@ public class Scene
 
     public string Status()
     {
-        IEnumerable<string> worms = Object.FindObjectsOfType<WormHead>().Where(w => w.health > 0f).Select(w => P(w.transform.position) + "hp" + F(w.health));
+        string[] worms = Object.FindObjectsOfType<WormHead>().Where(w => w.health > 0f).Select(w => P(w.transform.position) + "hp" + F(w.health)).ToArray();
         IEnumerable<string> items = Object.FindObjectsOfType<Item>().Where(i => !i.IsBeingHeld()).Select(i => i.GetName() + P(i.transform.position));
         int hearts = Enumerable.Range(0, healthBar.childCount).Count(i => healthBar.GetChild(i).guiTexture.enabled);
         return "t=" + F(Time.time, "0.00") + " text=\"" + (text.enabled ? text.text : "") + "\""
             + " player=" + P(player.transform.position) + (player.GetComponent<PlayerControl>().facingRight ? " right" : " left")
             + " health=" + F(health.health) + " bar=" + hearts
             + " item=" + Name(inventory.currentItem) + " near=" + Name(inventory.highlightedItem)
-            + " worms=" + game.numOfWorms + "/" + game.totalSpawnedWorms + " worm=" + (worms.Any() ? string.Join(",", worms) : "none")
+            + " worms=" + game.numOfWorms + "/" + game.totalSpawnedWorms + " worm=" + (worms.Length > 0 ? string.Join(",", worms) : "none")
             + " items=" + string.Join(",", items) + " shake=" + F(shake.shakeMultiplicator, "0.00")
             + " cam=" + P(shake.transform.position) + " size=" + F(shake.camera.orthographicSize)
             + " music=" + (music.enabled ? "on" : "off") + " grass=" + grass.transform.childCount;

@@ -151,11 +151,15 @@ namespace UnityEngine
             }
 
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            Vector2[] mins = new Vector2[colliders.Length], maxs = new Vector2[colliders.Length];
+            for (int i = 0; i < colliders.Length; i++)
+                colliders[i].Bounds(out mins[i], out maxs[i]);
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if ((a.isTrigger || b.isTrigger) && !Ignores(a, b) && Overlap(a, b))
+                    if ((a.isTrigger || b.isTrigger) && !Ignores(a, b)
+                        && mins[i].x < maxs[j].x && mins[j].x < maxs[i].x && mins[i].y < maxs[j].y && mins[j].y < maxs[i].y)
                         now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             foreach ((Collider2D a, Collider2D b) in now.Where(p => !touching.Contains(p)).ToArray())
@@ -184,14 +188,6 @@ namespace UnityEngine
             body.velocity = body.resting ? new Vector2(body.velocity.x, 0f) : Vector2.zero;
             body.resting = true;
             return true;
-        }
-
-        static bool Overlap(Collider2D a, Collider2D b)
-        {
-            Vector2 aMin, aMax, bMin, bMax;
-            a.Bounds(out aMin, out aMax);
-            b.Bounds(out bMin, out bMax);
-            return aMin.x < bMax.x && bMin.x < aMax.x && aMin.y < bMax.y && bMin.y < aMax.y;
         }
 
         static void Send(string message, Collider2D a, Collider2D b)
