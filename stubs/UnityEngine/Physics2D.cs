@@ -59,7 +59,6 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        const float step = 0.02f;
         static bool[,] ignored = new bool[32, 32];
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
@@ -134,8 +133,8 @@ namespace UnityEngine
             {
                 if (!body.isKinematic)
                 {
-                    body.velocity += body.force * step;
-                    body.velocity.y -= 9.81f * body.gravityScale * step;
+                    body.velocity += body.force * Time.deltaTime;
+                    body.velocity.y -= 9.81f * body.gravityScale * Time.deltaTime;
                 }
                 body.force = Vector2.zero;
                 Collider2D box = body.collider2D;
@@ -145,7 +144,7 @@ namespace UnityEngine
                     box.Bounds(out min, out max);
                 else
                     min = Vector2.zero;
-                body.transform.position += (Vector3)(body.velocity * step);
+                body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
                 if (!solid || body.velocity.y > 0f || !Land(body, box, min.y, colliders))
                     body.resting = false;
             }
