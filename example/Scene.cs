@@ -21,7 +21,7 @@ public class Scene
     public AudioSource music;
     Transform healthBar;
 
-    //Builds the scene with the values of the design and loads it
+    //Builds the game's scene and loads it
     public static Scene Build()
     {
         Engine.Reset();
@@ -29,7 +29,7 @@ public class Scene
         string[] layerNames = { "Ground", "Player", "Items", "Worms", "IgnoreEverything" };
         for (int i = 0; i < layerNames.Length; i++)
             Engine.layers[Ground + i] = layerNames[i];
-        for (int i = 0; i < 32; i++)
+        for (int i = 0; i < Engine.layers.Length; i++)
             Physics2D.IgnoreLayerCollision(IgnoreEverything, i);
 
         Box(Make("Ground", null, 0f, -2.5f, layer: Ground), 120f, 0f);
@@ -144,7 +144,7 @@ public class Scene
 
         s.grass = Make("Grass", null, 0f, 0f);
         GrassEngine grassEngine = s.grass.AddComponent<GrassEngine>();
-        grassEngine.unitsToPixel = 1f / 32f;
+        grassEngine.unitsToPixel = 1f / gameSettings.pixelsToUnit;
         grassEngine.leftBorder = -50f;
         grassEngine.rightBorder = 50f;
         grassEngine.minPixelsDelta = 32f;
@@ -155,7 +155,7 @@ public class Scene
         grassEngine.groundMask = 1 << Ground;
         grassEngine.prefabHeight = 16f;
         grassEngine.prefabs = new GameObject[3];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < grassEngine.prefabs.Length; i++)
         {
             grassEngine.prefabs[i] = Engine.Prefab(Make("Grass " + (i + 1), null, 0f, 0f));
             grassEngine.prefabs[i].AddComponent<SpriteRenderer>();
