@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-//The rules and branches that the jobs rest on
+//The rules and branches that the game rests on
 public class RuleTests
 {
     [Fact]

@@ -64,7 +64,7 @@ static class Play
     public static Vector3 Position(GameObject go) { return go.transform.position; }
 }
 
-public class JobTests
+public class GameTests
 {
     [Fact]
     public void Levels()
